@@ -31,7 +31,7 @@ namespace search
                         if (!listing.Contains(w, StringComparison.OrdinalIgnoreCase))
                             all = false;
                     }
-                    if (all && listing.Trim() != "")
+                    if (all)
                         page += "<li>" + WebUtility.HtmlEncode(listing) + "</li>\n";
                 }
                 page += "</div><nav id=\"paginado\">1</nav>\n</body></html>";
