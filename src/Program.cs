@@ -80,9 +80,9 @@ namespace scootgen
                     {
                         if (!dic[kvp.Key].ContainsKey(p))
                             dic[kvp.Key].Add(p, new Dictionary<string, Dictionary<string, string>>());
-                        if (!dic[kvp.Key][p].ContainsKey(left) && !p.Contains(p))
+                        if (!dic[kvp.Key][p].ContainsKey(left) && !p.Contains(left))
                             dic[kvp.Key][p].Add(left, new Dictionary<string, string>());
-                        if (!dic[parts[0]].ContainsKey(left) && !parts[0].Contains(parts[0]))
+                        if (!dic[parts[0]].ContainsKey(left) && !parts[0].Contains(left))
                             dic[parts[0]].Add(left, new Dictionary<string, Dictionary<string, string>>());
                         if (!dic[parts[0]].ContainsKey(parts[1]) && !parts[0].Contains(parts[1]))
                             dic[parts[0]].Add(parts[1], new Dictionary<string, Dictionary<string, string>>());
@@ -154,9 +154,11 @@ namespace scootgen
             {
                 // Only spaces are encoded as '+'; other characters go into the query string as
                 // they are.
-                var webpage = new WebClient().DownloadString("http://search.yahoo.com/search?p=" + x3.Key.Replace(" ", "+"));
-                // Indexing [1] throws IndexOutOfRangeException when the page lacks this marker,
-                // which stops the remaining downloads.
+                using var client = new WebClient();
+                var webpage = client.DownloadString("http://search.yahoo.com/search?p=" + x3.Key.Replace(" ", "+"));
+                // A page that lacks this marker is skipped and the remaining downloads go on.
+                if (!webpage.Contains("id=\"listadosContent\">"))
+                    continue;
                 var refinements = webpage.Split(new string[] { "id=\"listadosContent\">" }, StringSplitOptions.None)[1];
                 var fin = refinements.Split(new string[] { "<nav id=\"paginado\"" }, StringSplitOptions.None)[0];
                 // The search term is used directly as the file name, next to the executable.
