@@ -17,8 +17,8 @@ namespace scootgen
             foreach (var item in init)
             {
                 var newentry = "";
-                var iits = item.Split(' ');
-                foreach (var b in iits)
+                var words = item.Split(' ');
+                foreach (var b in words)
                 {
                     // Words of three characters or fewer are dropped, so "monopatin 3 ruedas"
                     // becomes "monopatin ruedas" and "patinete da barbie" becomes "patinete
@@ -42,9 +42,9 @@ namespace scootgen
             {
                 var kvp = new KeyValuePair<string, Dictionary<string, Dictionary<string, Dictionary<string, string>>>>(item, dic[item]);
                 var s = kvp.Key;
-                var iits = s.Split(' ');
+                var words = s.Split(' ');
                 var newentry = "";
-                foreach (var b in iits)
+                foreach (var b in words)
                 {
                     if (b.Length > 3)
                         newentry += b + " ";
