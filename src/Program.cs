@@ -110,59 +110,59 @@ namespace scootgen
             // x counts printed lines, starting from 1; c counts names met more than once.
             int x = 1;
             int c = 0;
-            var dicords = new Dictionary<string, List<string>>();
+            var names = new Dictionary<string, List<string>>();
             foreach (var item in dic)
             {
                 x++;
                 Console.WriteLine(item.Key);
 
-                // dicords flattens the tree so every name at any depth becomes its own key, and
+                // names flattens the tree so every name at any depth becomes its own key, and
                 // each one is searched exactly once below.
-                if (dicords.ContainsKey(item.Key))
+                if (names.ContainsKey(item.Key))
                     c++;
                 else
-                    dicords.Add(item.Key, new List<string>());
+                    names.Add(item.Key, new List<string>());
 
                 foreach (var item2 in item.Value)
                 {
                     x++;
                     Console.WriteLine("    " + item2.Key);
-                    if (dicords[item.Key].Contains(item2.Key))
+                    if (names[item.Key].Contains(item2.Key))
                         c++;
                     else
-                        dicords[item.Key].Add(item2.Key);
-                    if (dicords.ContainsKey(item2.Key))
+                        names[item.Key].Add(item2.Key);
+                    if (names.ContainsKey(item2.Key))
                         c++;
                     else
-                        dicords.Add(item2.Key, new List<string>());
+                        names.Add(item2.Key, new List<string>());
                     foreach (var item3 in item2.Value)
                     {
                         x++;
                         Console.WriteLine("         " + item3.Key);
-                        if (dicords[item2.Key].Contains(item3.Key))
+                        if (names[item2.Key].Contains(item3.Key))
                             c++;
                         else
-                            dicords[item2.Key].Add(item3.Key);
-                        if (dicords.ContainsKey(item3.Key))
+                            names[item2.Key].Add(item3.Key);
+                        if (names.ContainsKey(item3.Key))
                             c++;
                         else
-                            dicords.Add(item3.Key, new List<string>());
+                            names.Add(item3.Key, new List<string>());
                     }
                 }
             }
-            foreach (var x3 in dicords)
+            foreach (var item in names)
             {
                 // Only spaces are encoded as '+'; other characters go into the query string as
                 // they are.
                 using var client = new WebClient();
-                var webpage = client.DownloadString("http://search.yahoo.com/search?p=" + x3.Key.Replace(" ", "+"));
+                var webpage = client.DownloadString("http://search.yahoo.com/search?p=" + item.Key.Replace(" ", "+"));
                 // A page that lacks this marker is skipped and the remaining downloads go on.
                 if (!webpage.Contains("id=\"listadosContent\">"))
                     continue;
                 var refinements = webpage.Split(new string[] { "id=\"listadosContent\">" }, StringSplitOptions.None)[1];
                 var fin = refinements.Split(new string[] { "<nav id=\"paginado\"" }, StringSplitOptions.None)[0];
                 // The search term is used directly as the file name, next to the executable.
-                File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + x3.Key + ".txt", fin);
+                File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + item.Key + ".txt", fin);
             }
         }
     }
