@@ -40,9 +40,7 @@ namespace scootgen
             dic.Keys.CopyTo(keys, 0);
             foreach (var item in keys)
             {
-                var kvp = new KeyValuePair<string, Dictionary<string, Dictionary<string, Dictionary<string, string>>>>(item, dic[item]);
-                var s = kvp.Key;
-                var words = s.Split(' ');
+                var words = item.Split(' ');
                 var newentry = "";
                 foreach (var b in words)
                 {
@@ -67,21 +65,21 @@ namespace scootgen
                     // adds "patinete" at the root.
                     if (!dic.ContainsKey(parts[0]))
                         dic.Add(parts[0], new Dictionary<string, Dictionary<string, Dictionary<string, string>>>());
-                    if (!dic[kvp.Key].ContainsKey(parts[0]))
-                        dic[kvp.Key].Add(parts[0], new Dictionary<string, Dictionary<string, string>>());
+                    if (!dic[item].ContainsKey(parts[0]))
+                        dic[item].Add(parts[0], new Dictionary<string, Dictionary<string, string>>());
                     // Replace removes every occurrence of the first word, so "patinete eletrico
                     // 800w" leaves "eletrico 800w".
-                    var left = kvp.Key.Replace(parts[0], "").Trim();
-                    if (!dic[kvp.Key].ContainsKey(left))
-                        dic[kvp.Key].Add(left, new Dictionary<string, Dictionary<string, string>>());
-                    if (!dic[kvp.Key][parts[0]].ContainsKey(left))
-                        dic[kvp.Key][parts[0]].Add(left, new Dictionary<string, string>());
+                    var left = item.Replace(parts[0], "").Trim();
+                    if (!dic[item].ContainsKey(left))
+                        dic[item].Add(left, new Dictionary<string, Dictionary<string, string>>());
+                    if (!dic[item][parts[0]].ContainsKey(left))
+                        dic[item][parts[0]].Add(left, new Dictionary<string, string>());
                     foreach (var p in parts)
                     {
-                        if (!dic[kvp.Key].ContainsKey(p))
-                            dic[kvp.Key].Add(p, new Dictionary<string, Dictionary<string, string>>());
-                        if (!dic[kvp.Key][p].ContainsKey(left) && !p.Contains(left))
-                            dic[kvp.Key][p].Add(left, new Dictionary<string, string>());
+                        if (!dic[item].ContainsKey(p))
+                            dic[item].Add(p, new Dictionary<string, Dictionary<string, string>>());
+                        if (!dic[item][p].ContainsKey(left) && !p.Contains(left))
+                            dic[item][p].Add(left, new Dictionary<string, string>());
                         if (!dic[parts[0]].ContainsKey(left) && !parts[0].Contains(left))
                             dic[parts[0]].Add(left, new Dictionary<string, Dictionary<string, string>>());
                         if (!dic[parts[0]].ContainsKey(parts[1]) && !parts[0].Contains(parts[1]))
